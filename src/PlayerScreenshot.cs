@@ -90,7 +90,7 @@ public class PlayerScreenshot : MonoBehaviour
                 // exactly that saved set.
                 if (hiddenUIs.Count == 0)
                 {
-                    GameObject[] allUIObjects = GameManager.Instance.FindGameObjectsWithLayer(5);
+                    List<GameObject> allUIObjects = GameManager.Instance.FindGameObjectsWithLayer(5);
 
                     foreach (GameObject obj in allUIObjects)
                     {
