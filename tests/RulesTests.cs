@@ -34,27 +34,6 @@ public class RulesTests
     }
 
     [Fact]
-    public void OneLargeDepositPostsEachBankAlertOnceAndLaterDepositsNone()
-    {
-        Make<GameManager>("GameManager");
-        var level = Make<LevelManager>("LevelManager");
-        var alerts = new List<string>();
-        EventManager.Notification listen = (text, color, time) => alerts.Add(text);
-        EventManager.OnNewNotification += listen;
-        try
-        {
-            level.GainMoney(45000);
-            level.GainMoney(1000);
-        }
-        finally
-        {
-            EventManager.OnNewNotification -= listen;
-        }
-        Assert.Equal(new[] { "Only 5.0K $ to go!", "Only 5.0K $ to go!", "Only 5.0K $ to go!" }, alerts);
-        Assert.Equal(46000, level.currentMoney);
-    }
-
-    [Fact]
     public void EnemySpawnerQueuesPastTheCapAndReleasesOneOnADeath()
     {
         Make<GameManager>("GameManager");

@@ -14,6 +14,7 @@ namespace UnityEngine
     {
         public const float Step = 1f / 60;
         public static bool Quit;
+        public static string Scene { get; private set; }
         public static int FrameCount;
 
         internal static readonly List<GameObject> roots = new List<GameObject>();
@@ -88,6 +89,7 @@ namespace UnityEngine
             {
                 Kill(g);
             }
+            Scene = scene;
             Console.WriteLine("[scene " + scene + "]");
             loading = true;
             try
