@@ -108,9 +108,10 @@ public static class Scenes
         prefab.AddComponent<CharacterName>();
         prefab.AddComponent<CharacterHealth>();
         prefab.AddComponent<CharacterMotor>();
+        var armature = Obj("Armature", prefab.transform);
         foreach (var hand in new[] { "Hand_R", "Hand_L" })
         {
-            var weapons = Obj("Weapons", Obj(hand, prefab.transform).transform);
+            var weapons = Obj("Weapons", Obj(hand, armature.transform).transform);
             Gun("Rifle", weapons.transform, 30);
             Gun("Shotgun", weapons.transform, 8);
         }

@@ -24,7 +24,7 @@ namespace CoverShooter
     {
         public WeaponDescription Weapon;
         public GrenadeDescription Grenade;
-        public float Speed = 5;
+        const float Speed = 5;
         Vector3? runTarget;
         bool faceWalkDirection;
 

@@ -112,7 +112,7 @@ namespace UnityEngine.AI
     /// <summary>Walks straight toward its destination; there is no navigation mesh.</summary>
     public class NavMeshAgent : Behaviour
     {
-        public float speed = 3.5f;
+        const float Speed = 3.5f;
         Vector3? destination;
 
         public bool SetDestination(Vector3 target)
@@ -125,7 +125,7 @@ namespace UnityEngine.AI
         {
             if (destination.HasValue)
             {
-                transform.position = Vector3.MoveTowards(transform.position, destination.Value, speed * Time.deltaTime);
+                transform.position = Vector3.MoveTowards(transform.position, destination.Value, Speed * Time.deltaTime);
             }
         }
     }
