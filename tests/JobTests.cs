@@ -35,13 +35,13 @@ public class JobTests
         return alerts;
     }
 
-    /// <summary>Removes the spawner and its enemies, then sends one of its prefab runners from x = 20.</summary>
-    static GameObject OnlyRunner()
+    /// <summary>Removes the spawner and its enemies, then sends in its prefabs of the given kinds from x = 20.</summary>
+    static GameObject[] OnlyEnemies(params int[] kinds)
     {
         var spawner = Find<EnemySpawner>();
         Object.FindObjectsOfType<EnemyScript>().ToList().ForEach(e => Object.Destroy(e.gameObject));
         Object.Destroy(spawner);
-        return Object.Instantiate(spawner.prefabs[0].obj, new Vector3(20, 0, 0), Quaternion.identity);
+        return kinds.Select(k => Object.Instantiate(spawner.prefabs[k].obj, new Vector3(20, 0, 0), Quaternion.identity)).ToArray();
     }
 
     [Fact]
@@ -281,7 +281,7 @@ public class JobTests
         Play();
         var health = PlayerScript.Instance.GetComponent<CharacterHealth>();
         health.Health = 600;
-        var enemy = OnlyRunner();
+        var enemy = OnlyEnemies(0)[0];
         enemy.transform.position = new Vector3(2, 0, -2);
         enemy.GetComponent<CharacterHealth>().Health = 0;
         Host.Run(2);
@@ -290,15 +290,17 @@ public class JobTests
     }
 
     [Fact]
-    public void RunnerRunsToTheClosestEntranceThenHandsOverToItsBrain()
+    public void RunnerRunsToTheClosestEntranceThenHandsOverToItsBrainAndWalkerHeadsForTheOrigin()
     {
         Play();
-        var runner = OnlyRunner();
+        var enemies = OnlyEnemies(0, 1);
+        var runner = enemies[0];
         Host.Frame();
         Assert.False(runner.GetComponent<FighterBrain>().enabled);
         Host.Run(3);
         Assert.True(Vector3.Distance(runner.transform.position, new Vector3(8, 0, 0)) < 0.01f);
         Assert.True(runner.GetComponent<FighterBrain>().enabled);
+        Assert.InRange(enemies[1].transform.position.x, 9, 10);
     }
 
     [Fact]
@@ -306,7 +308,7 @@ public class JobTests
     {
         Play();
         var door = LevelManager.Instance.entrances[0].transform;
-        var runner = OnlyRunner();
+        var runner = OnlyEnemies(0)[0];
         Host.Run(4);
         Assert.InRange(door.eulerAngles.y, 90, 92);
         runner.transform.position = new Vector3(20, 0, 0);
