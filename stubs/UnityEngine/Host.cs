@@ -15,7 +15,7 @@ namespace UnityEngine
         public const float Step = 1f / 60;
         public static bool Quit;
         public static string Scene { get; private set; }
-        public static int FrameCount;
+        internal static int FrameCount;
 
         internal static readonly List<GameObject> roots = new List<GameObject>();
         internal static readonly List<Timer> timers = new List<Timer>();

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's value types and maths: Vector3, Quaternion (kept as Euler
-// angles), Mathf, Random, Color, Color32, Rect and Bounds.
+// angles), Mathf, Random, Color, Color32 (read as a Color), Rect and Bounds.
 using System;
 using System.Globalization;
 
@@ -63,7 +63,7 @@ namespace UnityEngine
     {
         public const float Infinity = float.PositiveInfinity;
 
-        public static float Clamp01(float t) => Math.Max(0, Math.Min(1, t));
+        internal static float Clamp01(float t) => Math.Max(0, Math.Min(1, t));
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static float Floor(float f) => (float)Math.Floor(f);
 
@@ -126,8 +126,6 @@ namespace UnityEngine
             this.b = b;
             this.a = a;
         }
-
-        public static implicit operator Color32(Color c) => new Color32((byte)(Mathf.Clamp01(c.r) * 255), (byte)(Mathf.Clamp01(c.g) * 255), (byte)(Mathf.Clamp01(c.b) * 255), (byte)(Mathf.Clamp01(c.a) * 255));
     }
 
     public struct Rect
