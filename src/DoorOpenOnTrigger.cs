@@ -14,6 +14,7 @@ public class DoorOpenOnTrigger : MonoBehaviour
         if(other.tag == "Enemy")
         {
             openingDoor = true;
+            closingDoor = false;
         }
     }
 
@@ -27,11 +28,12 @@ public class DoorOpenOnTrigger : MonoBehaviour
 
     private void FixedUpdate()
     {
-        // Opening and closing both run only while the other flag is off; an exit during opening
-        // waits until opening finishes.
-        if(openingDoor == true && closingDoor == false)
+        // Closing runs only while the opening flag is off; an exit during opening waits until
+        // opening finishes, and an enter cancels closing.
+        if(openingDoor == true)
         {
-            // eulerAngles.y reads back in 0 to 360, so a step past 0 while closing wraps near 360.
+            // eulerAngles.y reads back in 0 to 360, so the closing step stops at 0 rather than wrap
+            // near 360.
             if(transform.eulerAngles.y < 90)
             {
                 openingDoor = true;
@@ -46,7 +48,7 @@ public class DoorOpenOnTrigger : MonoBehaviour
         {
             if (transform.eulerAngles.y > 0)
             {
-                transform.eulerAngles -= Vector3.up * Time.deltaTime * openSpeed;
+                transform.eulerAngles -= Vector3.up * Mathf.Min(transform.eulerAngles.y, Time.deltaTime * openSpeed);
                 closingDoor = true;
             }else
             {

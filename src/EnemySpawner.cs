@@ -42,7 +42,7 @@ public class EnemySpawner : MonoBehaviour
     private void Update()
     {
         // Releases at most one queued spawn per frame once room frees up.
-        if(enemies.Count <= maxEnemies && waitingAmount > 0)
+        if(enemies.Count < maxEnemies && waitingAmount > 0)
         {
             Debug.Log("fast spawn");
             SpawnEnemy();
@@ -56,10 +56,14 @@ public class EnemySpawner : MonoBehaviour
         enemies.Remove(enemy);
     }
 
+    private void OnDestroy()
+    {
+        EventManager.OnEnemyDeath -= EnemyDied;
+    }
+
     private void RandomlySpawnEnemy()
     {
-        // Uses <=, so the count can reach maxEnemies + 1.
-        if (enemies.Count <= maxEnemies)
+        if (enemies.Count < maxEnemies)
         {
             SpawnEnemy();
         }

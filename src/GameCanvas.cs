@@ -92,9 +92,8 @@ public class GameCanvas : MonoBehaviour
         notification.transform.Find("Text").GetComponent<TextMeshProUGUI>().text = text;
         notification.transform.Find("Text").GetComponent<TextMeshProUGUI>().color = color;
         notification.GetComponent<Animator>().SetTrigger("Open");
-        // The wait scales with the current frame time; at 60 FPS it is about time seconds.
         // WaitForSeconds uses scaled time, so it stalls while timeScale is 0.
-        yield return new WaitForSeconds(time * 60 * Time.deltaTime);
+        yield return new WaitForSeconds(time);
         notification.SetActive(false);
     }
 
@@ -141,7 +140,7 @@ public class GameCanvas : MonoBehaviour
             // Money divided by elapsed seconds, shown as $/SEC; at timer 0 the division gives
             // infinity or NaN.
             var moneyPerMin = levelManager.currentMoney / levelManager.timer * 1;
-            var moneyPerText = moneyPerMin.ToString("########");
+            var moneyPerText = moneyPerMin.ToString("0");
             // Values from 1000 up show in thousands, e.g. 2500 becomes 2.5K.
             if(moneyPerMin >= 1000)
             {
@@ -149,15 +148,14 @@ public class GameCanvas : MonoBehaviour
             }
             moneyPerMinText.text = moneyPerText  + " $/SEC";
 
-            // The "#" format prints nothing for 0, leaving just "$".
-            var currentMon = levelManager.currentMoney.ToString("###################");
+            var currentMon = levelManager.currentMoney.ToString("0");
             if (levelManager.currentMoney >= 1000)
             {
                 currentMon = (levelManager.currentMoney / 1000).ToString("#################.0#") + "K";
             }
             moneyText.text = "Money: " + currentMon + "$";
 
-            var bankMon = levelManager.bankMoney.ToString("###################");
+            var bankMon = levelManager.bankMoney.ToString("0");
             if (levelManager.bankMoney >= 1000)
             {
                 bankMon = (levelManager.bankMoney / 1000).ToString("#################.0#") + "K";
@@ -340,5 +338,10 @@ public class GameCanvas : MonoBehaviour
     private void OnDisable()
     {
         UnBlurView();
+    }
+
+    private void OnDestroy()
+    {
+        EventManager.OnNewNotification -= NewNotification;
     }
 }

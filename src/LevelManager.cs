@@ -101,7 +101,7 @@ public class LevelManager : MonoBehaviour
 
             // Below 1000 the whole-number format is used; for example 12345 becomes "12.35K" and
             // 12300 becomes "12.3K".
-            string bankmoneyString = bankMoney.ToString("###################");
+            string bankmoneyString = bankMoney.ToString("0");
             if (bankMoney >= 1000)
             {
                 bankmoneyString = (bankMoney / 1000).ToString("#################.0#") + "K";
@@ -112,7 +112,7 @@ public class LevelManager : MonoBehaviour
         {
             notification50 = false;
 
-            string bankmoneyString = bankMoney.ToString("###################");
+            string bankmoneyString = bankMoney.ToString("0");
             if (bankMoney >= 1000)
             {
                 bankmoneyString = (bankMoney / 1000).ToString("#################.0#") + "K";
@@ -123,15 +123,12 @@ public class LevelManager : MonoBehaviour
         {
             notification75 = false;
 
-            string bankmoneyString = bankMoney.ToString("###################");
+            string bankmoneyString = bankMoney.ToString("0");
             if (bankMoney >= 1000)
             {
                 bankmoneyString = (bankMoney / 1000).ToString("#################.0#") + "K";
             }
             EventManager.NewNotification("Only " + bankmoneyString + " $ to go!", GameManager.Instance.moneyColor, GameManager.Instance.fastNotificationTime);
-            // Returning here means the win check is skipped on the call that triggers the 75
-            // percent alert.
-            return;
         }
         // The bank is clamped at zero so the win screen never shows a negative remainder.
         if(bankMoney <= 0)

@@ -197,6 +197,13 @@ public class PlayerScreenshot : MonoBehaviour
         screenshotCamera.tag = "Untagged";
         mainCamera.tag = "MainCamera";
 
+        // UI hidden in this mode is shown again before the handled objects flip back.
+        foreach (GameObject obj in hiddenUIs)
+        {
+            obj.SetActive(true);
+        }
+        hiddenUIs.Clear();
+
         foreach (GameObject obj in objectsToHandle)
         {
             obj.SetActive(!obj.active);

@@ -36,7 +36,7 @@ public class PlayerScript : MonoBehaviour
 
     private void OnDestroy()
     {
-        if (Instance == null)
+        if (Instance == this)
         {
             Instance = null;
         }

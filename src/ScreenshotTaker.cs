@@ -22,6 +22,7 @@ public class ScreenshotTaker : MonoBehaviour
             renderResult.ReadPixels(rect, 0, 0);
 
             byte[] byteArray = renderResult.EncodeToPNG();
+            Destroy(renderResult);
 
             SFB.StandaloneFileBrowser.SaveFilePanelAsync("Save File", "", "According To Plan Screenshot", "png", (string path) => 
             {

@@ -141,8 +141,20 @@ public class JobTests
         Host.Run(5.1f);
         Host.Press("Use");
         Host.Frame();
-        Assert.Equal(new[] { "Only 1.0K $ to go!", "Only 1.0K $ to go!", "Only  $ to go!" }, alerts.Where(a => a.StartsWith("Only")));
+        Assert.Equal(new[] { "Only 1.0K $ to go!", "Only 1.0K $ to go!", "Only 0 $ to go!" }, alerts.Where(a => a.StartsWith("Only")));
         Assert.Equal(0, level.bankMoney);
+        Assert.True(Find<GameCanvas>().wonMenu.activeSelf);
+    }
+
+    [Fact]
+    public void OneDepositThatEmptiesAFullBankWins()
+    {
+        Play();
+        var level = LevelManager.Instance;
+        level.bankMoney = level.maxBankMoney = 1000;
+        Host.Run(5.1f);
+        Host.Press("Use");
+        Host.Frame();
         Assert.True(Find<GameCanvas>().wonMenu.activeSelf);
     }
 
@@ -221,6 +233,13 @@ public class JobTests
         Assert.Equal("Menu", Host.Scene);
         Assert.Equal("Main Camera", Camera.main.name);
         Assert.False(PlayerScript.Instance.GetComponent<ThirdPersonInput>().enabled);
+        Play();
+        var console = Console.Out;
+        var output = new StringWriter();
+        Console.SetOut(output);
+        EventManager.NewNotification("Hello", new Color32(255, 0, 0, 255), 1);
+        Console.SetOut(console);
+        Assert.Equal("", output.ToString());
     }
 
     [Fact]
@@ -253,12 +272,12 @@ public class JobTests
     }
 
     [Fact]
-    public void EnemiesSpawnUpToOneOverTheCap()
+    public void EnemiesSpawnUpToTheCap()
     {
         Play();
         Assert.Equal(2, Object.FindObjectsOfType<EnemyScript>().Length);
         Host.Run(30);
-        Assert.Equal(Find<EnemySpawner>().maxEnemies + 1, Object.FindObjectsOfType<EnemyScript>().Length);
+        Assert.Equal(Find<EnemySpawner>().maxEnemies, Object.FindObjectsOfType<EnemyScript>().Length);
     }
 
     [Fact]
@@ -314,6 +333,15 @@ public class JobTests
         runner.transform.position = new Vector3(20, 0, 0);
         Host.Run(0.5f);
         Assert.InRange(door.eulerAngles.y, 40, 55);
+        Host.Run(1);
+        Assert.Equal(0, door.eulerAngles.y);
+        runner.transform.position = door.position;
+        Host.Frame();
+        runner.transform.position = new Vector3(100, 0, 0);
+        Host.Run(0.5f);
+        Assert.InRange(door.eulerAngles.y, 40, 55);
+        Host.Run(2);
+        Assert.Equal(0, door.eulerAngles.y);
     }
 
     [Fact]
@@ -332,10 +360,14 @@ public class JobTests
             Host.Press("TakeScreenshot");
             Host.Frame();
             Assert.Equal(new byte[] { 0x89, 0x50, 0x4E, 0x47 }, File.ReadAllBytes(Directory.GetFiles(folder, "*.png").Single()).Take(4));
+            Host.Press("HideAllCanvas");
+            Host.Frame();
+            Assert.False(Find<GameCanvas>());
             Host.Press("Screenshot");
             Host.Frame();
             Assert.Equal("Game Camera", Camera.main.name);
             Assert.Equal(1, Time.timeScale);
+            Assert.True(Find<GameCanvas>());
         }
         finally
         {

@@ -46,11 +46,11 @@ public class RulesTests
         spawner.minTimeBetweenSpawns = spawner.maxTimeBetweenSpawns = 100;
         Host.Frame();
         var spawned = Object.FindObjectsOfType<GameObject>().Where(g => g.name == "Enemy(Clone)").ToList();
-        Assert.Equal(3, spawned.Count);
+        Assert.Equal(2, spawned.Count);
         EventManager.EnemyDied(spawned[0]);
         Object.Destroy(spawned[0]);
         Host.Run(0.1f);
-        Assert.Equal(3, Object.FindObjectsOfType<GameObject>().Count(g => g.name == "Enemy(Clone)"));
+        Assert.Equal(2, Object.FindObjectsOfType<GameObject>().Count(g => g.name == "Enemy(Clone)"));
     }
 
     [Fact]

@@ -57,15 +57,10 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Empties the world between tests: no callbacks, every object destroyed.</summary>
+        /// <summary>Empties the world between tests: every object destroyed, with OnDisable and OnDestroy.</summary>
         public static void Clear()
         {
-            foreach (var g in roots.SelectMany(Tree).ToList())
-            {
-                g.destroyed = true;
-                g.components.ForEach(c => c.destroyed = true);
-            }
-            roots.Clear();
+            roots.ToList().ForEach(Kill);
             timers.Clear();
             doomed.Clear();
             held.Clear();
@@ -335,7 +330,11 @@ namespace UnityEngine
                 timers.RemoveAll(t => t.owner == (object)c);
                 return;
             }
-            var g = (GameObject)o;
+            if (!(o is GameObject g))
+            {
+                o.destroyed = true;
+                return;
+            }
             var tree = Tree(g).ToList();
             tree.SelectMany(x => x.components.ToList()).Where(x => !(x is Transform)).ToList().ForEach(Kill);
             if (g.transform.parent is null)

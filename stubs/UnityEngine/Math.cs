@@ -66,6 +66,7 @@ namespace UnityEngine
         internal static float Clamp01(float t) => Math.Max(0, Math.Min(1, t));
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static float Floor(float f) => (float)Math.Floor(f);
+        public static float Min(float a, float b) => Math.Min(a, b);
 
         public static float SmoothStep(float from, float to, float t)
         {
