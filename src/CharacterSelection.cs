@@ -110,19 +110,19 @@ public class CharacterSelection : MonoBehaviour
         }
     }
 
-    private float rootx;
+    private float turnAngle;
     private void Rotate()
     {
         // Dragging with the left mouse button turns by mouse movement; otherwise the model drifts
         // at 50 degrees per second.
         if (Input.GetMouseButton(0))
         {
-            rootx += Input.GetAxis("Mouse X") * 10;
+            turnAngle += Input.GetAxis("Mouse X") * 10;
         }else
         {
-            rootx -= Time.deltaTime * 50;
+            turnAngle -= Time.deltaTime * 50;
         }
-        PlayerScript.Instance.transform.eulerAngles = new Vector3(0, -rootx, 0);
+        PlayerScript.Instance.transform.eulerAngles = new Vector3(0, -turnAngle, 0);
 
     }
 }

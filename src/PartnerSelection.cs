@@ -8,7 +8,7 @@ public class PartnerSelection : MonoBehaviour
 {
     public PartnerSO partnerSO;
 
-    private float rootx;
+    private float turnAngle;
 
     private GameObject partner;
 
@@ -57,13 +57,13 @@ public class PartnerSelection : MonoBehaviour
     {
         if (Input.GetMouseButton(0))
         {
-            rootx += Input.GetAxis("Mouse X") * 10;
+            turnAngle += Input.GetAxis("Mouse X") * 10;
         }
         else
         {
-            rootx -= Time.deltaTime * 50;
+            turnAngle -= Time.deltaTime * 50;
         }
 
-        obj.transform.eulerAngles = new Vector3(0, -rootx, 0);
+        obj.transform.eulerAngles = new Vector3(0, -turnAngle, 0);
     }
 }
