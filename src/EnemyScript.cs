@@ -39,10 +39,10 @@ public class EnemyScript : MonoBehaviour
                 // Multiplying the sphere offset by 0 drops every pack at the same point.
                 Vector3 dropPosition = transform.position + Vector3.up * 1.5f + UnityEngine.Random.insideUnitSphere * 0;
 
-                var dro = GameObject.Instantiate(healthPack, dropPosition, Random.rotation);
+                var drop = GameObject.Instantiate(healthPack, dropPosition, Random.rotation);
                 // Impulse direction has only non-negative components, so packs fly up and toward
                 // positive x and z.
-                dro.GetComponent<Rigidbody>().AddForce(new Vector3(Random.value, Random.value, Random.value).normalized * Time.deltaTime * 700, ForceMode.Impulse);
+                drop.GetComponent<Rigidbody>().AddForce(new Vector3(Random.value, Random.value, Random.value).normalized * Time.deltaTime * 700, ForceMode.Impulse);
             }
         }
     }
