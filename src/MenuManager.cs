@@ -12,7 +12,7 @@ public class MenuManager : MonoBehaviour
     private Camera menuCamera;
     private float duration = 1.5f;
 
-    private Vector3 originalPostion;
+    private Vector3 originalPosition;
     private bool MoveToOriginalPosition;
     private bool MoveToPartnerSelection;
 
@@ -20,7 +20,7 @@ public class MenuManager : MonoBehaviour
 
     private void Start ()
     {
-        originalPostion = transform.position;
+        originalPosition = transform.position;
         AllSettings = FindObjectOfType<bl_AllOptionsPro>();
 
         // The persistent player already exists in the menu scene, so its controls stay off until a
@@ -48,7 +48,7 @@ public class MenuManager : MonoBehaviour
 
         if(MoveToOriginalPosition)
         {
-            StartCoroutine(SmoothStepToTarget(originalPostion));
+            StartCoroutine(SmoothStepToTarget(originalPosition));
 
             MoveToOriginalPosition = false;
         }
