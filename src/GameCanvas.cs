@@ -139,12 +139,12 @@ public class GameCanvas : MonoBehaviour
 
             // Money divided by elapsed seconds, shown as $/SEC; at timer 0 the division gives
             // infinity or NaN.
-            var moneyPerMin = levelManager.currentMoney / levelManager.timer * 1;
-            var moneyPerText = moneyPerMin.ToString("0");
+            var moneyPerSec = levelManager.currentMoney / levelManager.timer;
+            var moneyPerText = moneyPerSec.ToString("0");
             // Values from 1000 up show in thousands, e.g. 2500 becomes 2.5K.
-            if(moneyPerMin >= 1000)
+            if(moneyPerSec >= 1000)
             {
-                moneyPerText = (moneyPerMin / 1000).ToString("########.0#") + "K";
+                moneyPerText = (moneyPerSec / 1000).ToString("########.0#") + "K";
             }
             moneyPerMinText.text = moneyPerText  + " $/SEC";
 
